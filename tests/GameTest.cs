@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The stand-in's state is static, as Unity's is: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts the game as the example does, with the player's preferences in
+/// memory, and reads what the game prints.</summary>
+public abstract class GameTest : IDisposable
+{
+    readonly TextWriter console = Console.Out;
+    readonly StringWriter printed = new StringWriter();
+    protected Game game;
+
+    protected GameTest()
+    {
+        Console.SetOut(printed);
+        PlayerPrefs.Use(null);
+        game = new Game();
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        Assert.DoesNotContain("exception:", Printed);
+    }
+
+    protected string Printed => printed.ToString();
+
+    protected void Run(params string[] lines)
+    {
+        foreach (string line in lines)
+        {
+            game.Run(line);
+        }
+    }
+
+    /// <summary>What the game prints while the lines run.</summary>
+    protected string Printing(params string[] lines)
+    {
+        int start = Printed.Length;
+        Run(lines);
+        return Printed.Substring(start);
+    }
+
+    protected static void Load(string scene)
+    {
+        SceneManager.LoadScene(scene);
+        Engine.Frame();
+    }
+
+    protected static GameObject Obj(string name) => Engine.SceneObjects().First(g => g.name == name);
+}
