@@ -57,19 +57,18 @@ public partial class Game
                 Wait(Number(word[1]));
                 break;
             case "click":
-                Button button = Active<Button>(word[1]);
-                Engine.Frame(() => button.OnPointerClick(new PointerEventData()));
+                Input(() => Active<Button>(word[1]).OnPointerClick(new PointerEventData()));
                 break;
             case "hold":
-                EventTrigger trigger = Active<EventTrigger>(word[1]);
-                Engine.Frame(() => trigger.OnPointerDown(new PointerEventData()));
-                Wait(Number(word[2]));
+                EventTrigger trigger = null;
+                float seconds = Number(word[2]);
+                Input(() => (trigger = Active<EventTrigger>(word[1])).OnPointerDown(new PointerEventData()));
+                Wait(seconds);
                 Engine.Frame(() => { if (trigger) trigger.OnPointerUp(new PointerEventData()); });
                 break;
             case "slide":
-                Slider slider = Active<Slider>(word[1]);
                 float value = Number(word[2]);
-                Engine.Frame(() => slider.value = value);
+                Input(() => Active<Slider>(word[1]).value = value);
                 break;
             case "mouse":
                 Engine.MouseInput(new Vector3(Number(word[2]), Number(word[3])), word[1] == "down", word[1] == "up");
@@ -80,15 +79,36 @@ public partial class Game
                 Engine.Frame();
                 break;
             case "page":
-                ScrollSnap scrollSnap = UnityEngine.Object.FindObjectOfType<ScrollSnap>() ?? throw new InvalidOperationException("no pages here");
                 int page = int.Parse(word[1]);
-                Engine.Frame(() => scrollSnap.ChangePage(page));
+                Input(() => (UnityEngine.Object.FindObjectOfType<ScrollSnap>() ?? throw new InvalidOperationException("no pages here")).ChangePage(page));
                 break;
             case "show":
                 Console.WriteLine(Describe(word[1]));
                 break;
             default:
                 throw new InvalidOperationException("no such command");
+        }
+    }
+
+    /// <summary>Delivers the input after the frame's Start calls, as the player acts on what the
+    /// screen shows; an input that finds nothing to act on is reported after the frame.</summary>
+    static void Input(Action input)
+    {
+        InvalidOperationException missing = null;
+        Engine.Frame(() =>
+        {
+            try
+            {
+                input();
+            }
+            catch (InvalidOperationException e)
+            {
+                missing = e;
+            }
+        });
+        if (missing != null)
+        {
+            throw missing;
         }
     }
 
