@@ -47,9 +47,11 @@ public abstract class GameTest : IDisposable
         return Printed.Substring(start);
     }
 
+    /// <summary>Loads the scene and runs its first frame.</summary>
     protected static void Load(string scene)
     {
         SceneManager.LoadScene(scene);
+        Engine.Frame();
         Engine.Frame();
     }
 

@@ -88,7 +88,7 @@ public class ScreenTests : GameTest
     public void The_mascot_starts_its_animation_at_a_random_time()
     {
         Load("IntroScreen");
-        Match played = Regex.Match(Printing("wait 0.1"), @"animate: Mascot state 0 from (\S+)");
+        Match played = Regex.Match(Printed, @"animate: Mascot state 0 from (\S+)");
         Assert.True(played.Success);
         float time = float.Parse(played.Groups[1].Value, CultureInfo.InvariantCulture);
         Assert.InRange(time, 0f, 1f);
