@@ -40,10 +40,12 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>What the game prints while the lines run.</summary>
-    protected string Printing(params string[] lines)
+    protected string Printing(params string[] lines) => Printing(() => Run(lines));
+
+    protected string Printing(Action act)
     {
         int start = Printed.Length;
-        Run(lines);
+        act();
         return Printed.Substring(start);
     }
 

@@ -79,11 +79,10 @@ public class JigsawTests : GameTest
         AssertAt(new Vector3(-Cell / 2, Cell), shown[0].transform.position);
         Mouse("up", Vector3.zero);
 
-        string printed = Printing();
-        Solve();
+        string solved = Printing(Solve);
         Assert.All(pieces, p => AssertAt(Target(p), p.transform.position));
-        Assert.Equal(4, Printed.Substring(printed.Length).Split("sound: place").Length - 1);
-        Assert.Contains("sound: moo", Printed);
+        Assert.Equal(4, solved.Split("sound: place").Length - 1);
+        Assert.Contains("sound: moo", solved);
         Assert.Equal(5, Balloons().Length);
         Assert.Contains("FX(Clone)", Engine.SceneObjects().Select(g => g.name));
         string sounds = Printing("wait 1.6");

@@ -42,11 +42,10 @@ public class MemoryTests : GameTest
         Assert.Equal(4, Obj("Cards").transform.childCount);
         Assert.All(Enumerable.Range(0, 4), i => Assert.StartsWith("back-", Face(i)));
 
-        string played = Printing();
-        PlayBoard(4);
+        string played = Printing(() => PlayBoard(4));
         Assert.All(Enumerable.Range(0, 4).GroupBy(Face), pair => Assert.Equal(0, pair.Count() % 2));
         Assert.All(Enumerable.Range(0, 4), i => Assert.False(Obj(i.ToString()).GetComponent<Button>().interactable));
-        Assert.Contains("sound: place", Printed.Substring(played.Length));
+        Assert.Contains("sound: place", played);
         Assert.Contains("FX(Clone)", UnityEngine.Engine.SceneObjects().Select(g => g.name));
         Assert.Contains("sound: applause", Printing("wait 6"));
 
