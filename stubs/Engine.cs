@@ -50,7 +50,7 @@ namespace UnityEngine
 
         public static IEnumerable<GameObject> SceneObjects() => objects.Where(g => !g.isAsset).ToList();
 
-        public static void AtNextFrame(Action action) => nextFrame.Add(action);
+        internal static void AtNextFrame(Action action) => nextFrame.Add(action);
 
         /// <summary>The mouse in screen pixels, button 0 pressed or released, for the next frame.</summary>
         public static void MouseInput(Vector3 position, bool down, bool up)

@@ -24,8 +24,6 @@ namespace UnityEngine
         public static bool operator ==(Object a, Object b) => Alive(a) || Alive(b) ? ReferenceEquals(a, b) : true;
         public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public override string ToString() => name;
-
         public static GameObject Instantiate(GameObject original, Transform parent = null) => Engine.Instantiate(original, parent);
 
         /// <summary>Done at the end of the frame, as in Unity.</summary>
