@@ -50,6 +50,9 @@ namespace UnityEngine
 
         public static IEnumerable<GameObject> SceneObjects() => objects.Where(g => !g.isAsset).ToList();
 
+        /// <summary>The components of the scene's active objects, which Unity's searches and frames see.</summary>
+        internal static IEnumerable<Component> ActiveComponents() => SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components);
+
         internal static void AtNextFrame(Action action) => nextFrame.Add(action);
 
         /// <summary>The mouse in screen pixels, button 0 pressed or released, for the next frame.</summary>
@@ -126,7 +129,7 @@ namespace UnityEngine
         }
 
         static List<Behaviour> Behaviours() =>
-            SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Behaviour>().ToList();
+            ActiveComponents().OfType<Behaviour>().ToList();
 
         static bool Ready(Behaviour b) => Object.Alive(b) && b.enabled && b.gameObject.activeInHierarchy;
 

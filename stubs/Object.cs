@@ -30,7 +30,7 @@ namespace UnityEngine
         public static void Destroy(Object obj) => Engine.destroyQueue.Add(obj);
 
         public static T FindObjectOfType<T>() where T : Object =>
-            Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+            Engine.ActiveComponents().OfType<T>().FirstOrDefault();
     }
 
     public class GameObject : Object

@@ -118,7 +118,7 @@ namespace UnityEngine
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => new RaycastHit2D { collider = HitAt(origin) };
 
         internal static Collider2D HitAt(Vector2 point) =>
-            Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Collider2D>().FirstOrDefault(c => c.enabled && c.Contains(point));
+            Engine.ActiveComponents().OfType<Collider2D>().FirstOrDefault(c => c.enabled && c.Contains(point));
     }
 
     public struct AnimatorStateInfo
