@@ -168,10 +168,7 @@ public class BalloonsManager : MonoBehaviour
         }
         _isActive = true;
 
-        if (!moveUp) {
-            // Never set back to UP, so a falling set leaves later rounds in this scene falling.
-            _direction = -1;
-        }
+        _direction = moveUp ? UP : -1;
     }
 
     private int randomBalloonSet() {

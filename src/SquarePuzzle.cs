@@ -143,7 +143,7 @@ public class SquarePuzzle : MonoBehaviour, IMouseEventsListener, IBalloonEventsL
         // 0.5.
         m_startPieceScale = new Vector2(m_startPieceSize.x / m_finalPieceSize.x, m_startPieceSize.y / m_finalPieceSize.y);
 
-        int totalStartPositions = m_pieceStartPos.Length;
+        int totalStartPositions = m_numberOfVisiblePieces;
         int[] puzzleMaskIndices = new int[_maskParts.Length];
         for (int i = 0; i < puzzleMaskIndices.Length; i++) {
             puzzleMaskIndices[i] = i;

@@ -33,6 +33,12 @@ namespace UnityEngine
             Engine.ActiveComponents().OfType<T>().FirstOrDefault();
     }
 
+    /// <summary>A script used an object that is destroyed.</summary>
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public class GameObject : Object
     {
         internal List<Component> components = new List<Component>();
@@ -67,6 +73,10 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            if (destroyed)
+            {
+                throw new MissingReferenceException("The GameObject '" + name + "' is destroyed.");
+            }
             active = value;
             Engine.Awaken(this);
         }

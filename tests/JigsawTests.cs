@@ -150,6 +150,14 @@ public class JigsawTests : GameTest
         Assert.Equal(start - 3, balloons[0].position.y, 1);
         Run("wait 5");
         Assert.True(Obj("Next").activeSelf);
+
+        // A rising set in a later round of the same scene rises.
+        UseBalloons(moveUp: true);
+        Obj("BalloonsManager").GetComponent<BalloonsManager>().initBalloons();
+        Transform rising = Engine.SceneObjects().Last(g => g.name == "Balloons").transform.GetChild(0);
+        start = rising.position.y;
+        Run("wait 1");
+        Assert.Equal(start + 3, rising.position.y, 1);
     }
 
     [Fact]

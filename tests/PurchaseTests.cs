@@ -25,6 +25,12 @@ public class PurchaseTests : GameTest
 
         IAPManager.Instance.ProcessPurchase(new PurchaseEventArgs(RemoveAdsProduct));
         Assert.False(RemoveAds.activeSelf);
+
+        // Left and opened again, the menu alone hears the next purchase.
+        Load("MainMenu");
+        Run("wait 0.1");
+        IAPManager.Instance.ProcessPurchase(new PurchaseEventArgs(RemoveAdsProduct));
+        Assert.False(RemoveAds.activeSelf);
     }
 
     [Fact]

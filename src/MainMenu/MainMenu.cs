@@ -12,7 +12,7 @@ namespace MainMenu
     /// <summary>
     /// Carousel menu with two levels. With no category selected it lists the menu categories. With
     /// one selected it lists that category's levels. The selection is static, so returning to this
-    /// scene reopens the last category.
+    /// scene reopens the last category whose levels were listed.
     /// </summary>
     public class MainMenu : MonoBehaviour
     {
@@ -262,6 +262,7 @@ namespace MainMenu
                 
                 level = Globals.g_selectedMenuCategory.launchLevel;
                 index = Array.IndexOf(_gameSettings.level, Globals.g_selectedMenuCategory.launchLevel);
+                Globals.g_selectedMenuCategory = null;
                 
             }
 
@@ -389,6 +390,8 @@ namespace MainMenu
 
         void OnDestroy()
         {
+            IAPManager.OnPurchaseSuccessEvent -= OnPurchaseSuccess;
+            IAPManager.OnStoreInitializedEvent -= OnStoreInitialized;
         }
 
 
