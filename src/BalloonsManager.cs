@@ -58,7 +58,6 @@ public class BalloonsManager : MonoBehaviour
     // Start is called before the first frame update
     void Start() {
         float cameraHeight = Camera.main.orthographicSize * 2;
-        Vector3 cameraPosition = Camera.main.transform.position;
         // Only the height matters; it is centred on the origin, not the camera position.
         _cameraBounds = new Bounds(Vector3.zero, new Vector3(1, cameraHeight, 1f));
     }
@@ -73,18 +72,18 @@ public class BalloonsManager : MonoBehaviour
             for (int i = 0; i < _balloons.Length; i++) {
                 GameObject balloon = _balloons[i];
                 // Popped balloons keep moving, but only active ones count as still on screen.
-                float yOffset = balloon.transform.position.y + _direction * _balloonSpeed * Time.deltaTime;
-                balloon.transform.position = new Vector3(balloon.transform.position.x, yOffset);
+                float balloonY = balloon.transform.position.y + _direction * _balloonSpeed * Time.deltaTime;
+                balloon.transform.position = new Vector3(balloon.transform.position.x, balloonY);
                 if (balloon.activeSelf) {
                     if (_direction == UP) {
                         // A rising balloon counts until it is a full balloon height above the top
                         // of the view.
-                        if (yOffset < _cameraBounds.max.y + _balloonImageHeight) {
+                        if (balloonY < _cameraBounds.max.y + _balloonImageHeight) {
                             ballonsOnScreen = true;
                         }
                     }
                     else {
-                        if (yOffset > _cameraBounds.min.y - _balloonImageHeight) {
+                        if (balloonY > _cameraBounds.min.y - _balloonImageHeight) {
                             ballonsOnScreen = true;
                         }
                     }

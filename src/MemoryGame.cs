@@ -123,23 +123,23 @@ public class MemoryGame : MonoBehaviour, IBalloonEventsListener
         // Identifies the clicked card through the selected object rather than the listener,
         // relying on the click having just selected it.
         string name = EventSystem.current.currentSelectedGameObject.name;
-        int intName = int.Parse(name);
+        int cardIndex = int.Parse(name);
 
-        CardData cardData = m_cardsData[intName];
+        CardData cardData = m_cardsData[cardIndex];
         AudioManager.PlayOneShot(GameSound.Pick);
 
         if (!firstGuess)
         {
             firstGuess = true;
-            firstGuessIndex = intName;
+            firstGuessIndex = cardIndex;
             // show image
             cardData.button.image.sprite = cardData.sprite;
         }
 
-        else if(!secondGuess && firstGuessIndex != intName)
+        else if(!secondGuess && firstGuessIndex != cardIndex)
         {
             secondGuess = true;
-            secondGuessIndex = intName;
+            secondGuessIndex = cardIndex;
             // show image
             cardData.button.image.sprite = cardData.sprite;
             StartCoroutine(CheckIfImagesMatch());

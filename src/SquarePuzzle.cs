@@ -156,8 +156,7 @@ public class SquarePuzzle : MonoBehaviour, IMouseEventsListener, IBalloonEventsL
             GameSettings.PuzzleMaskConfig part = _maskParts[puzzleMaskIndices[i]];
             // Wraps over the start slots; pieces beyond the slot count share a slot and are hidden
             // until a slot frees up.
-            Vector2 randomPos = m_pieceStartPos[i % totalStartPositions];
-            Vector2 startPos = randomPos;
+            Vector2 startPos = m_pieceStartPos[i % totalStartPositions];
 
             GameObject pieceObj = createPuzzlePart(difficulty, part, startPos);
 
@@ -173,7 +172,6 @@ public class SquarePuzzle : MonoBehaviour, IMouseEventsListener, IBalloonEventsL
     /// the space left of it.
     /// </summary>
     private GameObject setupPuzzleBackground(GameObject parent) {
-        Camera mainCamera = Camera.main;
         // Give the level image a puzzle background
         GameObject background = new GameObject();
         background.name = "puzzle_background";
@@ -184,8 +182,6 @@ public class SquarePuzzle : MonoBehaviour, IMouseEventsListener, IBalloonEventsL
         bgSpriteRenderer.sortingOrder = BACKGROUND_SORT_ORDER;
         
         // Set the top left corner of the puzze image
-        Vector3 cameraPos = mainCamera.transform.position;
-
         _imageBounds = bgSpriteRenderer.bounds;
 
         // Right edge of the image sits 1% of the play width in from the right of the play area;
@@ -303,7 +299,7 @@ public class SquarePuzzle : MonoBehaviour, IMouseEventsListener, IBalloonEventsL
             Destroy(source.GetComponent<MouseEventsEmitter>());
             source.GetComponent<BoxCollider2D>().enabled = false;
             AudioManager.PlayOneShot(GameSound.PlacePiece);
-            setSortingOrderBelowUnplacedPieces(source.gameObject.transform.GetChild(0));
+            setSortingOrderBelowUnplacedPieces(source.transform.GetChild(0));
             StartCoroutine(showFX(pos));
             if (isPuzzleComplete()) {
                 OnPuzzleComplete();

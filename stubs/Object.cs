@@ -49,8 +49,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
-        public GameObject gameObject => this;
-
         /// <summary>A RectTransform among the components makes it a UI object.</summary>
         public GameObject(string name = "New Game Object", params Type[] components)
         {

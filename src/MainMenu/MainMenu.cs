@@ -99,7 +99,6 @@ namespace MainMenu
             }
 
             Debug.Log("Receive initialized event.");
-            IStoreController controller = IAPManager.Instance.StoreController;
             bool premiumUser = isPremiumUser();
             m_RemoveAdsButton.SetActive(!premiumUser);
 
@@ -216,10 +215,10 @@ namespace MainMenu
             //add toggle items
             for (int i = 0; i < pageCount; i++)
             { 
-                GameObject togglePrefab = Instantiate(m_PaginationTogglePrefab);
-                togglePrefab.name = "PaginationToggle" + i;
-                togglePrefab.transform.SetParent(m_Pagination.transform);
-                togglePrefab.transform.localPosition = new Vector2(start +  i * offset, 0);
+                GameObject paginationToggle = Instantiate(m_PaginationTogglePrefab);
+                paginationToggle.name = "PaginationToggle" + i;
+                paginationToggle.transform.SetParent(m_Pagination.transform);
+                paginationToggle.transform.localPosition = new Vector2(start +  i * offset, 0);
 
             }
         }
@@ -331,14 +330,12 @@ namespace MainMenu
         /// </summary>
         private void OnPageChanged(int page)
         {
-            int newPage = page;
-
             if (m_Pagination)
             {
                 for (int i = 0; i < m_Pagination.transform.childCount; i++)
                 {
                     var toggle = m_Pagination.transform.GetChild(i).GetComponent<Toggle>();
-                    toggle.isOn = newPage == i ? true : false;
+                    toggle.isOn = page == i;
                 }
             }
         }
