@@ -4,7 +4,7 @@ using GameSettings;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The jigsaw, its balloons and the next level (J11, J12, J13), played on the Easy
+/// <summary>The jigsaw, its balloons and the next level, played on the Easy
 /// difficulty: four pieces of a level image 8 units wide, three of them in the start slots.</summary>
 public class JigsawTests : GameTest
 {

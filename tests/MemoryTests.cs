@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The memory game (J14); the Easy board has four cards in two columns.</summary>
+/// <summary>The memory game; the Easy board has four cards in two columns.</summary>
 public class MemoryTests : GameTest
 {
     static Image Card(int index) => Obj(index.ToString()).GetComponent<Image>();

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using Xunit;
 
-/// <summary>The main menu's carousel, navigation and more-games slideshow (J6, J7, J9).</summary>
+/// <summary>The main menu's carousel, navigation and more-games slideshow.</summary>
 public class MenuTests : GameTest
 {
     static string[] Items() =>

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>The remove-ads purchase in the main menu (J10). The stand-in store is the process's,
+/// <summary>The remove-ads purchase in the main menu. The stand-in store is the process's,
 /// as IAPManager is: it answers the first menu a frame after it starts.</summary>
 public class PurchaseTests : GameTest
 {

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The first-time, intro and settings screens (J2, J3, J4, J5, J8).</summary>
+/// <summary>The first-time, intro and settings screens.</summary>
 public class ScreenTests : GameTest
 {
     static int SavedDifficulty => PlayerPrefs.GetInt(Globals.PREFS_KEY_USER_DIFFICULTY, 0);

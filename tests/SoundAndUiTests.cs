@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using Xunit;
 
-/// <summary>The AudioManager of a scene (J15) and the UI-extension pieces (J16).</summary>
+/// <summary>The AudioManager of a scene and the UI-extension pieces.</summary>
 public class SoundAndUiTests : GameTest
 {
     [Fact]
